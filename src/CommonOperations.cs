@@ -16,7 +16,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
         #region Definitions
         public enum enumVideoFilesStatus
         {
-            SigineVideoFile = 0,
+            VideoFile = 0,
             MultipleVideoFiles = 1,
             MultipleVideoAndOtherFiles = 2,
             NoFiles = 3,
@@ -298,7 +298,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             if (items.Count == 1)
             {
                 if (bFindVideoFile)
-                    return enumVideoFilesStatus.SigineVideoFile;
+                    return enumVideoFilesStatus.VideoFile;
             }
             if (nVideoCount == items.Count)
             {

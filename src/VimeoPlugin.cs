@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Cyrofen.GoldenGate.DataModel.UVS;
 using Cyrofen.GoldenGate.PluginCommon;
-using Cyrofen.GoldenGate.PluginCommon.Properties;
 using System.Collections.Generic;
 using System.Collections;
 using System.Windows.Interop;
