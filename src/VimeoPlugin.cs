@@ -349,19 +349,19 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             }
         }
         /// <summary>
-        /// The tray shows photos, project items and video items whose path is a project file; plain
-        /// video files and every other media type are hidden.
+        /// The tray shows the items GetVideoFileStatus counts: videos, and project items whose path
+        /// is a project file; every other media type is hidden.
         /// </summary>
         private bool TrayFilter(IMediaBase mediaBase)
         {
             if (mediaBase is IMediaItem)
             {
                 IMediaItem item = mediaBase as IMediaItem;
-                if (item.MediaType != MediaType.Photo && item.MediaType != MediaType.Video)
+                if (item.MediaType != MediaType.Project && item.MediaType != MediaType.Video)
                 {
                     return false;
                 }
-                if (item.MediaType == MediaType.Video)
+                if (item.MediaType == MediaType.Project)
                 {
                     if (CommonOperations.IsProjectFile(item.Uri))
                     {
