@@ -163,6 +163,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                     UTF8 = new System.Text.UTF8Encoding();
                 }
                 RememberMePath = VimeoPlugin.Instance.AppService.GoldenGateEnvironService.GetDocumentsRootPath() + "\\My PublishVimeo\\EasyShare";
+                Directory.CreateDirectory(Path.GetDirectoryName(RememberMePath));
                 trackView.Dispose();
                 trackView = null;
             }
