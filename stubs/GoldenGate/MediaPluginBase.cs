@@ -110,7 +110,7 @@ namespace Cyrofen.GoldenGate.PluginCommon
         public void Close()
         {
             OnCleanup();
-            _appService.Navigate(null, WorkspaceTrayState.Expanded);
+            OnNotifyAborted();
         }
     }
 }

@@ -241,8 +241,7 @@ namespace VimeoWrapper
         /// </summary>
         public int UploadVideo()
         {
-            if (_userId == null || string.IsNullOrEmpty(CurrentUploadFilePath) || !File.Exists(CurrentUploadFilePath)
-                || (_upload != null && _upload.IsAlive))
+            if (_userId == null || !File.Exists(CurrentUploadFilePath) || (_upload != null && _upload.IsAlive))
             {
                 return -1;
             }
