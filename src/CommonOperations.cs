@@ -71,7 +71,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                 System.Security.Cryptography.CryptoStream cs = null;
                 try
                 {
-                    fs = File.Open(FileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+                    fs = File.Open(FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
                     cs = new System.Security.Cryptography.CryptoStream(fs, Encryptor, CryptoStreamMode.Write);
                     cs.Write(dataIn, 0, dataIn.Length);
                 }
@@ -391,7 +391,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                 {
                     IsRememberMe = true;
                     strUsername = UTF8.GetString(tempData, 40, 30).Trim(new char[] { '\0' });
-                    strPassword = UTF8.GetString(tempData, 70, 30).Trim(new char[] { '\0' });
+                    strPassword = UTF8.GetString(tempData, 70, tempData.Length - 70).Trim(new char[] { '\0' });
                 }
                 else // Remeber Me -- NO
                 {
@@ -420,9 +420,11 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                 {
                     tempData[0] = 1;
                     tempData[1] = 1;
+                    // The user name has 30 bytes before the password, which runs to the record's end.
                     byte[] bUser = UTF8.GetBytes(strUsername);
-                    Array.Copy(bUser, 0, tempData, 40, bUser.Length);
+                    Array.Copy(bUser, 0, tempData, 40, Math.Min(bUser.Length, 30));
                     byte[] bPass = UTF8.GetBytes(strPassword);
+                    Array.Resize(ref tempData, Math.Max(tempSize, 70 + bPass.Length));
                     Array.Copy(bPass, 0, tempData, 70, bPass.Length);
                 }
                 else
