@@ -304,14 +304,17 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                 }
             }
 
-            // On this code the user goes back to the metadata page. Any other error code is
-            // ignored here, and the page stays as it is.
+            // On this code the user goes back to the metadata page.
             if (message.VimeoUploadErrorCode == -9015)
             {
                 VimeoPlugin.Instance.Host.HostFrame.Navigate(VimeoPlugin.Instance.Pages[1]);
                 return;
             }
 
+            // Any other code has stopped the upload too: the user is told and goes back to the
+            // metadata page.
+            CommonOperations.ShowMessageBox(StringHelper.VimeoFailedUploadingOthers, "", System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxButton.OK);
+            VimeoPlugin.Instance.Host.HostFrame.Navigate(VimeoPlugin.Instance.Pages[1]);
         }
 
         private void UploadFinish(string strVideoID)
