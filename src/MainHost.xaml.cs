@@ -17,10 +17,10 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             }
             catch (System.Exception exp)
             {
-                // A failure during construction is only traced, so the host can still be created
+                // A failure during construction is traced and passed on, so no host is created
                 // with its parts missing.
                 System.Diagnostics.Trace.TraceError("CreateMediaPluginByGuid Fails : " + exp.Message);
-               
+                throw;
             }
         }
 
