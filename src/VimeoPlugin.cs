@@ -78,8 +78,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
 
         public override bool IsFilterMsg(IMediaTrayCollection items, ref string msg)
         {
-            // Returning true tells the host to show msg for this selection; both
-            // multiple-selection cases share one message text.
+            // Returning true tells the host to show msg for this selection.
             CommonOperations.enumVideoFilesStatus Status = CommonOperations.GetVideoFileStatus(items);
             if (Status == CommonOperations.enumVideoFilesStatus.UnsupportedFiles)
             {
@@ -91,7 +90,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             }
             else if (Status == CommonOperations.enumVideoFilesStatus.MultipleVideoFiles)
             {
-                msg = StringHelper.VimeoMultipleVideoFileAndOthers;
+                msg = StringHelper.VimeoMultipleVideoFIleSelected;
                 _isBreakFromFilterMsg = false;
                 return true;
             }
@@ -119,10 +118,10 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             }
             catch (Exception ex)
             {
+                // A failure is shown to the user and reported to the host.
                 CommonOperations.ShowMessageBox(ex.Message, "", MessageBoxImage.Asterisk, MessageBoxButton.OK);
+                return false;
             }
-            // Initialization always reports success; an exception is only shown to the user as a
-            // message.
             return true;
         }
 
@@ -321,6 +320,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                         if (CommonOperations.MakeMovie.GetFileType(strWantedFilePath) == FileType.FileType_None)
                         {
                             CommonOperations.ShowMessageBox(StringHelper.VimeoNoCodec, "", MessageBoxImage.Asterisk, MessageBoxButton.OK);
+                            IsForceAbortExitDirectly = true;
                             this.Abort();
                             return;
                         }

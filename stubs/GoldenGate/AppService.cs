@@ -157,6 +157,7 @@ namespace Cyrofen.GoldenGate.PluginCommon
         private AppService _appService;
         private Func<MediaPluginBase> _createPlugin;
         private MediaPluginBase _plugin;
+        private bool _pluginInitialized;
 
         public HostWindow()
         {
@@ -232,7 +233,7 @@ namespace Cyrofen.GoldenGate.PluginCommon
         private void LoadPlugin()
         {
             _plugin = _createPlugin();
-            _plugin.Initialize(_appService);
+            _pluginInitialized = _plugin.Initialize(_appService);
         }
 
         private void AddButton_Click(object sender, RoutedEventArgs e)
@@ -249,9 +250,14 @@ namespace Cyrofen.GoldenGate.PluginCommon
 
         private void PluginEntry_Click(object sender, RoutedEventArgs e)
         {
-            if (_plugin == null)
+            // A plug-in whose Initialize failed is loaded again, and is not executed while it fails.
+            if (_plugin == null || !_pluginInitialized)
             {
                 LoadPlugin();
+            }
+            if (!_pluginInitialized)
+            {
+                return;
             }
             IMediaTrayCollection tray = _appService.WorkspaceController.MediaTrayItemCollection;
             string msg = "";
