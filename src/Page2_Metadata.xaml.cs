@@ -226,7 +226,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             // UInt64 subtraction would otherwise wrap.
             pbSpace.Value = Convert.ToDouble((nMaxSpace - nFreeSpace) / 1024 / 1024);
             tbUsedUpace.Text = String.Format(StringHelper.VimeoUsedSpace, (nMaxSpace - nFreeSpace) / 1024 / 1024);
-            tbTotalSpace.Text = String.Format(StringHelper.VimeoTotalSpce, nMaxSpace / 1024 / 1024);
+            tbTotalSpace.Text = String.Format(StringHelper.VimeoTotalSpace, nMaxSpace / 1024 / 1024);
             tbSizeToBeUploaded.Text = String.Format(StringHelper.VimeoSizeToBeUploaded, (nFileSizeToBeUploaded / 1024 / 1024));
         }
 

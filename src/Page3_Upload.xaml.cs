@@ -66,7 +66,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                 if (CurrentUploadProgress == enumUploadProgress.Converting)
                     rst = CommonOperations.ShowMessageBox(StringHelper.VimeoCancelStep3Converting, "", System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxButton.OKCancel);
                 else
-                    rst = CommonOperations.ShowMessageBox(StringHelper.VimeoCancelStpe3Uploading, "", System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxButton.OKCancel);
+                    rst = CommonOperations.ShowMessageBox(StringHelper.VimeoCancelStep3Uploading, "", System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxButton.OKCancel);
 
                 if (rst == System.Windows.MessageBoxResult.OK)
                 {
@@ -154,21 +154,21 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                     CommonOperations.UploadVideoInfos[nCurrent].strDestFilePath = strOutputFileName;
                     pbUploadStatus.Maximum = 100.0;
                     pbUploadStatus.Value = 0.0;
-                    tbUploadStatus.Text = string.Format(StringHelper.VimeoCovnertProgress, 0);
+                    tbUploadStatus.Text = string.Format(StringHelper.VimeoConvertProgress, 0);
                 }
                 else if (status == Cyrofen.GoldenGate.DataModel.UVS.ProgressStatus.Progress )
                 {
                     // Progress is nPara2 out of nPara1, for example 30 of 120 gives 25 percent. A
                     // zero nPara1 gives infinity or NaN.
                     pbUploadStatus.Value = ((double)nPara2 / (double)nPara1) * 100.0;
-                    tbUploadStatus.Text = string.Format(StringHelper.VimeoCovnertProgress, Convert.ToInt32(pbUploadStatus.Value));
+                    tbUploadStatus.Text = string.Format(StringHelper.VimeoConvertProgress, Convert.ToInt32(pbUploadStatus.Value));
                 }
                 else if (status == Cyrofen.GoldenGate.DataModel.UVS.ProgressStatus.End )
                 {
                     // The upload uses this path, so it must be set before ConvertEnd runs.
                     CommonOperations.VimeoApi.CurrentUploadFilePath = strOutputFileName;
                     pbUploadStatus.Value = 100.0;
-                    tbUploadStatus.Text = string.Format(StringHelper.VimeoCovnertProgress, 100);
+                    tbUploadStatus.Text = string.Format(StringHelper.VimeoConvertProgress, 100);
                     ConvertEnd();
                 }
                 else if (status == Cyrofen.GoldenGate.DataModel.UVS.ProgressStatus.Failure)

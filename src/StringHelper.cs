@@ -88,7 +88,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
         }
 
         private static string _vimeoActionMenuTooltip = string.Empty;
-        public static string VimeoActionMenuTooltop
+        public static string VimeoActionMenuTooltip
         {
             get { return _vimeoActionMenuTooltip; }
         }
@@ -120,7 +120,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             get { return StringHelper._vimeoFailedUploadingOthers; }
         }
 
-        public static string VimeoCancelStpe3Uploading
+        public static string VimeoCancelStep3Uploading
         {
             get { return StringHelper._vimeoCancelStep3Uploading; }
         }
@@ -130,12 +130,12 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             get { return StringHelper._vimeoUploadProgress; }
         }
 
-        public static string VimeoMultipleVideoFIleSelected
+        public static string VimeoMultipleVideoFileSelected
         {
             get { return StringHelper._vimeoMultipleVideoFileSelected; }
         }
 
-        public static string VimeoCovnertProgress
+        public static string VimeoConvertProgress
         {
             get { return StringHelper._vimeoConvertProgress; }
         }
@@ -195,7 +195,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             get { return StringHelper._vimeoUsedSpace; }
         }
 
-        public static string VimeoTotalSpce
+        public static string VimeoTotalSpace
         {
             get { return StringHelper._vimeoTotalSpace; }
         }

@@ -56,7 +56,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             // again.
             Instance = this;
             _title = StringHelper.VimeoPluginTitle;
-            _description = StringHelper.VimeoActionMenuTooltop;
+            _description = StringHelper.VimeoActionMenuTooltip;
             _thumbnail = new BitmapImage(new Uri("/PublishVimeo;component/Resources/Images/UploadToVimeo.png", UriKind.RelativeOrAbsolute));
 
             _host = new MainHost();
@@ -90,7 +90,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             }
             else if (Status == CommonOperations.enumVideoFilesStatus.MultipleVideoFiles)
             {
-                msg = StringHelper.VimeoMultipleVideoFIleSelected;
+                msg = StringHelper.VimeoMultipleVideoFileSelected;
                 _isBreakFromFilterMsg = false;
                 return true;
             }
@@ -295,7 +295,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                 MessageBoxResult msgBoxRes;
                 if (Status == CommonOperations.enumVideoFilesStatus.MultipleVideoFiles)
                 {
-                    msgBoxRes = CommonOperations.ShowMessageBox(StringHelper.VimeoMultipleVideoFIleSelected,
+                    msgBoxRes = CommonOperations.ShowMessageBox(StringHelper.VimeoMultipleVideoFileSelected,
                         "", MessageBoxImage.Asterisk, MessageBoxButton.YesNo);
                 }
                 else
