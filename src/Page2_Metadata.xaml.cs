@@ -217,7 +217,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
 
             // Figures are shown in whole MB, rounded down; for example, 1,572,864 bytes shows as 1
             // MB.
-            tbRemaindSpace.Text = String.Format(StringHelper.VimeoFreeSpaceThisWeek, (UInt32)(nFreeSpace / 1024 / 1024));
+            tbRemainingSpace.Text = String.Format(StringHelper.VimeoFreeSpaceThisWeek, (UInt32)(nFreeSpace / 1024 / 1024));
             pbSpace.Maximum = (double)(nMaxSpace / 1024 / 1024);
             pbSpace.Minimum = 0;
             pbSpace.SmallChange = 1;
@@ -225,7 +225,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             // Used space equals max minus free; this assumes free never exceeds max, because the
             // UInt64 subtraction would otherwise wrap.
             pbSpace.Value = Convert.ToDouble((nMaxSpace - nFreeSpace) / 1024 / 1024);
-            tbUsedUpace.Text = String.Format(StringHelper.VimeoUsedSpace, (nMaxSpace - nFreeSpace) / 1024 / 1024);
+            tbUsedSpace.Text = String.Format(StringHelper.VimeoUsedSpace, (nMaxSpace - nFreeSpace) / 1024 / 1024);
             tbTotalSpace.Text = String.Format(StringHelper.VimeoTotalSpace, nMaxSpace / 1024 / 1024);
             tbSizeToBeUploaded.Text = String.Format(StringHelper.VimeoSizeToBeUploaded, (nFileSizeToBeUploaded / 1024 / 1024));
         }
