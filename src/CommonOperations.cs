@@ -228,10 +228,10 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
         }
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileString", CharSet = CharSet.Unicode)]
         private static extern bool GetPrivateProfileString(string lpApplicationName, string lpKeyName, string lpDefault, System.Text.StringBuilder lpReturnedString, int nSize, string lpFileName);
-        private static string GetProfileStringValue(string strSection, string valueName, string defalutValue, string strIniFileName)
+        private static string GetProfileStringValue(string strSection, string valueName, string defaultValue, string strIniFileName)
         {
             StringBuilder strValue = new StringBuilder(1024);
-            bool ret = GetPrivateProfileString(strSection, valueName, defalutValue, strValue, 1024, strIniFileName);
+            bool ret = GetPrivateProfileString(strSection, valueName, defaultValue, strValue, 1024, strIniFileName);
             if (!ret)
             {
                 throw new IOException("GGRegistryIniUtility::GetProfileIniStringValue fail");

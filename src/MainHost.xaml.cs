@@ -54,16 +54,16 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
         {
             if (HostFrame.Content != null )
             {
-                System.Type ot = HostFrame.Content.GetType();
-                if (ot.Name == "Page1_Auth")
+                System.Type pageType = HostFrame.Content.GetType();
+                if (pageType.Name == "Page1_Auth")
                 {
                     ((Page1_Auth)VimeoPlugin.Instance.Pages[0]).btnCancel_Click(null, null);
                 }
-                else if (ot.Name == "Page2_Metadata")
+                else if (pageType.Name == "Page2_Metadata")
                 {
                     ((Page2_Metadata)VimeoPlugin.Instance.Pages[1]).btnCancel_Click(null, null);
                 }
-                else if (ot.Name == "Page3_Upload")
+                else if (pageType.Name == "Page3_Upload")
                 {
                     ((Page3_Upload)VimeoPlugin.Instance.Pages[2]).btnCancel_Click(null, null);
                 }

@@ -99,19 +99,19 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             {
                 return;
             }
-            TextBox a = (TextBox)args.OriginalSource;
+            TextBox textBox = (TextBox)args.OriginalSource;
             // Select all text on focus so typing replaces it; focusing the tags box also clears
             // the tag error so its popup closes.
-            a.SelectAll();
-            if (((TextBox)args.OriginalSource).Name == "tbxTitle")
+            textBox.SelectAll();
+            if (textBox.Name == "tbxTitle")
             {
                 args.Handled = true;
             }
-            else if (((TextBox)args.OriginalSource).Name == "tbxDescription")
+            else if (textBox.Name == "tbxDescription")
             {
                 args.Handled = true;
             }
-            else if (((TextBox)args.OriginalSource).Name == "tbxTags")
+            else if (textBox.Name == "tbxTags")
             {
                 isTagError = false;
                 args.Handled = true;
@@ -240,23 +240,23 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             // so they do not produce empty tags.
             tags=tags.Replace(';', ',').Trim();
             tags = tags.Trim(',');
-            string[] sArray;
+            string[] tagArray;
 
 
             isTagError = false;
             // At most 20 tags, each at most 32 characters after trimming; an empty tags box
             // becomes one empty tag and passes.
-            sArray = tags.Split(',');
-            if (sArray.Length > 20)
+            tagArray = tags.Split(',');
+            if (tagArray.Length > 20)
             {
                 isTagError = true;
             }
 
             if (!isTagError)
             {
-                for (int i = 0; i < sArray.Length; i++)
+                for (int i = 0; i < tagArray.Length; i++)
                 {
-                    if (sArray[i].Trim().Length > 32)
+                    if (tagArray[i].Trim().Length > 32)
                     {
                         isTagError = true;
                         break;

@@ -354,9 +354,9 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             tbMyVideosUrl.Inlines.Add(hl);
 
             hl = new System.Windows.Documents.Hyperlink();
-            string strWatchURl = CommonOperations.VimeoApi.CurrentWatchUrlTemplate;
+            string strWatchUrl = CommonOperations.VimeoApi.CurrentWatchUrlTemplate;
             // The video ID replaces the {0} placeholder in the watch URL template.
-            hl.NavigateUri = new System.Uri(string.Format(strWatchURl, strVideoID));
+            hl.NavigateUri = new System.Uri(string.Format(strWatchUrl, strVideoID));
             hl.Inlines.Add(hl.NavigateUri.AbsoluteUri);
             hl.RequestNavigate += hl_RequestNavigate;
             tbWatchUrl.Inlines.Add(hl);

@@ -207,8 +207,8 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             {
                 if (CommonOperations.IsProjectFile(strWantedFilePath)) // check project validation
                 {
-                    List<string> InvaildFilesInProject = CommonOperations.MakeMovie.InvalidFiles(strWantedFilePath);
-                    if (InvaildFilesInProject.Count > 0)
+                    List<string> InvalidFilesInProject = CommonOperations.MakeMovie.InvalidFiles(strWantedFilePath);
+                    if (InvalidFilesInProject.Count > 0)
                     {
                         CommonOperations.ShowMessageBox(StringHelper.VimeoInvalidProject, "", MessageBoxImage.Asterisk, MessageBoxButton.OK);
                         return;
@@ -242,11 +242,11 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             #endregion
 
             #region Fill
-            int _CheckNetworkRes = 0;
-            _CheckNetworkRes = CommonOperations.VimeoApi.CheckVimeoServer(VimeoWrapper.enumVimeoCheckNetworkMethod.AccessVimeoDLL);
+            int checkNetworkResult = 0;
+            checkNetworkResult = CommonOperations.VimeoApi.CheckVimeoServer(VimeoWrapper.enumVimeoCheckNetworkMethod.AccessVimeoDLL);
             // Any nonzero result from the server check counts as unreachable; the forced flag
             // makes Abort skip the cancel prompt and exit directly.
-            if (_CheckNetworkRes != 0)
+            if (checkNetworkResult != 0)
             {
                 CommonOperations.ShowMessageBox(StringHelper.VimeoInvalidNetworkOkButton, "", MessageBoxImage.Asterisk, MessageBoxButton.OK);
                 Instance.IsForceAbortExitDirectly = true;
@@ -308,8 +308,8 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                 {
                     if (CommonOperations.IsProjectFile(strWantedFilePath)) // check project validation
                     {
-                        List<string> InvaildFilesInProject = CommonOperations.MakeMovie.InvalidFiles(strWantedFilePath);
-                        if (InvaildFilesInProject.Count > 0)
+                        List<string> InvalidFilesInProject = CommonOperations.MakeMovie.InvalidFiles(strWantedFilePath);
+                        if (InvalidFilesInProject.Count > 0)
                         {
                             CommonOperations.ShowMessageBox(StringHelper.VimeoInvalidProject, "", MessageBoxImage.Asterisk, MessageBoxButton.OK);
                             return;
@@ -390,17 +390,17 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             {
                 {
                     // check new item in tray if it has valid video file
-                    bool flag = false;
+                    bool hasVideo = false;
                     CommonOperations.enumVideoFilesStatus Status = GetViewFileStatus();
                     if (Status == CommonOperations.enumVideoFilesStatus.MultipleVideoAndOtherFiles ||
                         Status == CommonOperations.enumVideoFilesStatus.MultipleVideoFiles ||
                         Status == CommonOperations.enumVideoFilesStatus.VideoFile)
                     {
-                        flag = true;
+                        hasVideo = true;
                     }
                     if (_appService != null && _appService.WorkspaceController != null && _appService.WorkspaceController.MediaTrayItemCollection != null && _appService.WorkspaceController.MediaTrayItemCollection.View != null)
                     {
-                        if (((ICollection<IMediaBase>)_appService.WorkspaceController.MediaTrayItemCollection).Count < 1 || _appService.WorkspaceController.MediaTrayItemCollection.View.IsEmpty || !flag)
+                        if (((ICollection<IMediaBase>)_appService.WorkspaceController.MediaTrayItemCollection).Count < 1 || _appService.WorkspaceController.MediaTrayItemCollection.View.IsEmpty || !hasVideo)
                         {
                             if (_NextActionItem != null)
                             {
