@@ -241,7 +241,6 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
         public static string GetFilePathFromUri(IMediaItem item)
         {
             string strUri = item.Uri;
-            StreamReader reader = null;
             try
             {
                 if (item.MediaType == MediaType.Project)
@@ -252,13 +251,6 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             catch (Exception)
             {
                 return string.Empty;
-            }
-            finally
-            {
-                if (reader != null)
-                {
-                    reader.Close();
-                }
             }
             return strUri;
         }
@@ -323,8 +315,6 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
         }
         public static string GetWantedVideoFilePath(IList<IMediaBase> items)
         {
-            bool bFindVideoFile = false;
-
             try
             {
                 if (VimeoPlugin.Instance.Purpose == ExecutePurpose.EasyShareQuickRender)
@@ -351,13 +341,10 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                         if (!IsProjectFile(_item.Uri))
                             continue;
                     }
-                    if (!bFindVideoFile)
-                    {
-                        if (Path.GetExtension(_item.Uri).ToUpper() == ".VST")
-                            return GetFilePathFromUri(_item);
-                        else
-                            return _item.Uri;
-                    }
+                    if (Path.GetExtension(_item.Uri).ToUpper() == ".VST")
+                        return GetFilePathFromUri(_item);
+                    else
+                        return _item.Uri;
                 }
             }
             catch (System.Exception e)

@@ -39,8 +39,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
 
         private void DoCommandBinding()
         {
-            System.Windows.Input.CommandBinding binding = null ;
-            binding = new System.Windows.Input.CommandBinding(PagesCommands.EscapeFromKeyboard);
+            System.Windows.Input.CommandBinding binding = new System.Windows.Input.CommandBinding(PagesCommands.EscapeFromKeyboard);
             binding.Executed += new System.Windows.Input.ExecutedRoutedEventHandler(this.EscapeFromKeyboardCommand_Executed);
             this.CommandBindings.Add(binding);
         }

@@ -155,7 +155,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                 {
                     // Answering No aborts the whole plug-in instead of returning to this page.
                     VimeoPlugin.Instance.IsForceAbortExitDirectly = true;                    
-                    VimeoPlugin .Instance .Abort ();
+                    VimeoPlugin.Instance.Abort();
                 }
                 return;
             }
@@ -218,7 +218,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             // Figures are shown in whole MB, rounded down; for example, 1,572,864 bytes shows as 1
             // MB.
             tbRemainingSpace.Text = String.Format(StringHelper.VimeoFreeSpaceThisWeek, (UInt32)(nFreeSpace / 1024 / 1024));
-            pbSpace.Maximum = (double)(nMaxSpace / 1024 / 1024);
+            pbSpace.Maximum = nMaxSpace / 1024 / 1024;
             pbSpace.Minimum = 0;
             pbSpace.SmallChange = 1;
             pbSpace.LargeChange = 1;

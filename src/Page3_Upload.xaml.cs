@@ -127,10 +127,9 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
 
             try
             {
-                int i = 0;
                 // Only the first entry's folder is rendered; the time span arguments are passed as
                 // fixed values.
-                CommonOperations.MakeMovie.MakeMovie(CommonOperations.UploadVideoInfos[i].strDestFolder, "",
+                CommonOperations.MakeMovie.MakeMovie(CommonOperations.UploadVideoInfos[0].strDestFolder, "",
                                     new System.TimeSpan(100, 0, 0), new System.TimeSpan(0, 0, 0), CommonOperations.CurrentMakeMovieTemplate);
             }
             catch (Exception ex)
@@ -160,7 +159,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                 {
                     // Progress is nPara2 out of nPara1, for example 30 of 120 gives 25 percent. A
                     // zero nPara1 gives infinity or NaN.
-                    pbUploadStatus.Value = ((double)nPara2 / (double)nPara1) * 100.0;
+                    pbUploadStatus.Value = ((double)nPara2 / nPara1) * 100.0;
                     tbUploadStatus.Text = string.Format(StringHelper.VimeoConvertProgress, Convert.ToInt32(pbUploadStatus.Value));
                 }
                 else if (status == Cyrofen.GoldenGate.DataModel.UVS.ProgressStatus.End )
@@ -245,7 +244,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             }
             catch ( System.Exception e)
             {
-                CommonOperations.ShowMessageBox(e.Message, "", System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxButton.OK);;
+                CommonOperations.ShowMessageBox(e.Message, "", System.Windows.MessageBoxImage.Asterisk, System.Windows.MessageBoxButton.OK);
             }
         }
 
@@ -261,7 +260,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
         {
             if (message.VimeoUploadState == VimeoWrapper.enumVABCM_STATE.VABCMS_REQUESTED)
             {
-                pbUploadStatus.Value = (double)message.VimeoUploadingRatio * 100.0;
+                pbUploadStatus.Value = message.VimeoUploadingRatio * 100.0;
                 tbUploadStatus.Text = string.Format(StringHelper.VimeoUploadProgress, Convert.ToInt32(message.VimeoUploadingRatio * 100.0));
             }
             else if (message.VimeoUploadState == VimeoWrapper.enumVABCM_STATE.VABCMS_BEGINSEND)

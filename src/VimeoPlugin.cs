@@ -21,10 +21,6 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
     {
         #region Members
         private MainHost _host;
-        /// <summary>
-        /// Declared but not used anywhere in this class.
-        /// </summary>
-        private static int _currentIndex = 0;
         public static VimeoPlugin Instance;
         private bool _isBreakFromFilterMsg;
         /// <summary>
@@ -242,8 +238,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             #endregion
 
             #region Fill
-            int checkNetworkResult = 0;
-            checkNetworkResult = CommonOperations.VimeoApi.CheckVimeoServer(VimeoWrapper.enumVimeoCheckNetworkMethod.AccessVimeoDLL);
+            int checkNetworkResult = CommonOperations.VimeoApi.CheckVimeoServer(VimeoWrapper.enumVimeoCheckNetworkMethod.AccessVimeoDLL);
             // Any nonzero result from the server check counts as unreachable; the forced flag
             // makes Abort skip the cancel prompt and exit directly.
             if (checkNetworkResult != 0)
