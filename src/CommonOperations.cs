@@ -67,7 +67,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             /// <param name="FileName">指定写入的文件</param>
             public int EncryptTextToFile(byte[] dataIn, string FileName)
             {
-                FileStream fs = null;//fs
+                FileStream fs = null;
                 System.Security.Cryptography.CryptoStream cs = null;
                 try
                 {
@@ -96,7 +96,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             /// <param name="FileName">指定要读取的文件</param>
             public int DecryptTextFromFile(out byte[] dataOut, string FileName)
             {
-                FileStream fs = null;//fs
+                FileStream fs = null;
                 System.Security.Cryptography.CryptoStream cs = null;
                 dataOut = null;
                 try
@@ -380,7 +380,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
                     strUsername = UTF8.GetString(tempData, 40, 30).Trim(new char[] { '\0' });
                     strPassword = UTF8.GetString(tempData, 70, tempData.Length - 70).Trim(new char[] { '\0' });
                 }
-                else // Remeber Me -- NO
+                else // Remember Me -- No
                 {
                     IsRememberMe = false;
                     strPassword = "";

@@ -9,7 +9,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
 {
     public partial class Page2_Metadata : UserControl
     {
-        #region Properities
+        #region Properties
         /// <summary>
         /// Free and total upload space in bytes, as reported by QueryUploadSpace; both are set to 0
         /// when the server ping or the space query fails.

@@ -3,7 +3,7 @@ using System;
 namespace Cyrofen.GoldenGate.Share.PublishVimeo
 {
     /// <summary>
-    ///     Interaction logic for Page3.xaml
+    ///     Interaction logic for Page3_Upload.xaml
     /// </summary>
     public partial class Page3_Upload : System.Windows.Controls.UserControl
     {

@@ -76,7 +76,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
         }
         #endregion
 
-        #region Properities
+        #region Properties
         /// <summary>
         /// Field initializers declared here still run before the static constructor body, because
         /// textual order among initializers does not matter once the constructor runs.

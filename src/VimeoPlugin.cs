@@ -122,14 +122,14 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
         }
 
         /// <summary>
-        /// Maintione common resource for navigations
+        /// Maintain common resources for navigation
         /// </summary>
         protected override void OnExecuteCore()
         {
             CommonOperations.Init();
             IsForceAbortExitDirectly = false;
 
-            #region Adjust nivigation bar display
+            #region Adjust navigation bar display
             _CancelActionItem.Title = StringHelper.VimeoWorkingTrayTitleCancel;
             _CancelActionItem.Description = null;
 
@@ -417,7 +417,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             }
         }
         /// <summary>
-        /// update mediatray item correspond to purpose
+        /// Status of the tray items that the purpose points at
         /// </summary>
         /// <returns></returns>
         private CommonOperations.enumVideoFilesStatus GetViewFileStatus()
@@ -524,7 +524,7 @@ namespace Cyrofen.GoldenGate.Share.PublishVimeo
             _appService.WorkspaceController.MediaTrayItemCollection.TrayFilter = null;
             #endregion
 
-            #region foucs
+            #region focus
             System.Windows.Application.Current.MainWindow.LostFocus -= MainWindow_LostFocus;
             #endregion
 
